@@ -31,10 +31,10 @@ public class FacebookHandler : MonoBehaviour
         Instance = this;
         DebugText = currrentDebugText;
 
-		// IsInitialized is only set after an auth callback, so a scene reload before login
-		// re-subscribes and calls Init again.
+		// The SDK starts once per run: IsInitialized is static, so later loads of the scene skip this.
 		if(!IsInitialized)
 		{
+			IsInitialized = true;
 			SPFacebook.instance.OnInitCompleteAction += OnInit;
 			SPFacebook.instance.OnFocusChangedAction += OnFocusChanged;
 			SPFacebook.instance.Init();			
@@ -53,6 +53,7 @@ public class FacebookHandler : MonoBehaviour
 
     public void LogoutFB() {
         SPFacebook.instance.Logout();
+        IsAuntificated = false;
     }
 
     public void PostFB(int percent, int level) {
