@@ -111,6 +111,8 @@ public class FacebookHandler : MonoBehaviour
     }
 
     void OnAuthThenPost(FBResult result) {
+        // Unsubscribed first so a later login does not post again.
+        SPFacebook.instance.OnAuthCompleteAction -= OnAuthThenPost;
         if (SPFacebook.instance.IsLoggedIn) {
             IsAuntificated = true;
             // Reposts with the current GameplayController values, not the arguments of the
