@@ -74,11 +74,12 @@ public class CharacterControl : MonoBehaviour
 		{
 			
 			
-			// A tap made while jumping is impossible is queued. It fires on the first frame a
+			// A tap made while jumping is impossible is queued. It fires once, on the first frame a
 			// landing or pickup allows a jump, but only while the touch is still held, because
 			// TouchEnded clears the queue.
 			if(isQueuedJump == true)
 			{
+				isQueuedJump = false;
 				isGettingForce = true;
 				PushCharacter(false);
 				isJumpable = false;

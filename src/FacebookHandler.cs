@@ -45,8 +45,8 @@ public class FacebookHandler : MonoBehaviour
 	}
 
     public void LoginFB() {
-        // Each call adds another OnAuth subscription; repeated logins fire OnAuth once per earlier
-        // call.
+        // Removed first so repeated logins keep one OnAuth subscription.
+        SPFacebook.instance.OnAuthCompleteAction -= OnAuth;
         SPFacebook.instance.OnAuthCompleteAction += OnAuth;
         SPFacebook.instance.Login();
     }
@@ -67,7 +67,8 @@ public class FacebookHandler : MonoBehaviour
             
         } else {
             // Posting waits for login; OnAuthThenPost re-enters PostFB, which then takes the
-            // authenticated branch.
+            // authenticated branch. It is removed first so posts made before the login post once.
+            SPFacebook.instance.OnAuthCompleteAction -= OnAuthThenPost;
             SPFacebook.instance.OnAuthCompleteAction += OnAuthThenPost;
             SPFacebook.instance.Login();
 			DebugText.text = "Login With OnAuthThenPost";

@@ -170,7 +170,7 @@ public class GameplayController : MonoBehaviour
 			{
 				int maxLevel = PlayerPrefs.GetInt("keylv",1);
 				Debug.Log(maxLevel);
-				if(QueuedLevel == maxLevel && CanShowInviteInThisSession == true)
+				if(QueuedLevel == maxLevel && QueuedLevel < CURRENT_MAX_LEVEL && CanShowInviteInThisSession == true)
 				{
 					InviteMessage.text = "Unlock level "+(QueuedLevel+1) + " by inviting your friends to play Mr Jump?";
 					InviteFBMenu.SetActive(true);

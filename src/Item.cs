@@ -57,8 +57,8 @@ public class Item : MonoBehaviour
 			this.image.sprite = sprite;
             Destroy(this.transform.GetChild(1).gameObject);
 		    
-            www.Dispose();
 		}
+		www.Dispose();
 	}
     private string getLimit(string input, int limit)
     {

@@ -172,6 +172,8 @@ public class JobTests {
 		Assert.Equal(0, Player.JumpCount);
 		Run("leave StandableSurface", "press", "hit StandableSurface");
 		Assert.Equal(1, Player.JumpCount);
+		Run("enter InfiniteJump", "frames 3");
+		Assert.Equal(1, Player.JumpCount);
 	}
 
 	[Fact]
@@ -285,8 +287,12 @@ public class JobTests {
 
 	[Fact]
 	public void InvitePromptComesOnlyOnTheNthAttemptAtTheHighestOpenLevel () {
+		PlayerPrefs.SetInt("keylv", 12);
+		Play(12);
+		Die(3);
+		Assert.Null(Find("InvitePrompt"));
 		PlayerPrefs.SetInt("keylv", 2);
-		Play(1);
+		Run("escape", "click Button.Play 1", "frames 2");
 		Die(3);
 		Assert.Null(Find("InvitePrompt"));
 		Run("escape", "click Button.Play 2", "frames 2");
@@ -319,7 +325,9 @@ public class JobTests {
 	public void EndMenuSharesTheProgressOnFacebookAndTwitter () {
 		Play(2);
 		Map.localPosition = new Vector3(-45, 0, 0);
-		Run("hit Non-StandableSurface", "click GameplayController.PostToFacebook");
+		Run("hit Non-StandableSurface");
+		GameplayController.Instance.PostToFacebook();
+		Run("click GameplayController.PostToFacebook");
 		Assert.Contains("Facebook dialog: sign in", Said);
 		Assert.Contains("Facebook post: I just did 45% of the level 2 |", Said);
 		Run("click GameplayController.PostToTwitter");
