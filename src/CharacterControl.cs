@@ -182,25 +182,25 @@ public class CharacterControl : MonoBehaviour
 			
 			if(Input.GetTouch(i).phase == TouchPhase.Began)
 			{
-				Vector3 touch = Camera.main.ScreenToWorldPoint((Vector3)Input.GetTouch(i).position);
+				Vector3 touch = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
 				TouchBegan(touch);
 				return;
 			}
 			else if(Input.GetTouch(i).phase == TouchPhase.Moved)
 			{
-				Vector3 touch = Camera.main.ScreenToWorldPoint((Vector3)Input.GetTouch(i).position);
+				Vector3 touch = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
 				TouchMoved(touch);
 				return;
 			}
 			else if(Input.GetTouch(i).phase == TouchPhase.Ended)
 			{
-				Vector3 touch = Camera.main.ScreenToWorldPoint((Vector3)Input.GetTouch(i).position);
+				Vector3 touch = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
 				TouchEnded(touch);
 				return;
 			}
 			else if(Input.GetTouch(i).phase == TouchPhase.Canceled)
 			{
-				Vector3 touch = Camera.main.ScreenToWorldPoint((Vector3)Input.GetTouch(i).position);
+				Vector3 touch = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
 				TouchCanceled(touch);
 				return;
 			}
