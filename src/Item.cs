@@ -66,8 +66,7 @@ public class Item : MonoBehaviour
         // characters.
         if (input.Length >= limit)
         {
-            int length = limit;
-            return input.Substring(0, length) + "...";
+            return input.Substring(0, limit) + "...";
         }
         else {
             return input;
